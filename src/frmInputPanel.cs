@@ -1,0 +1,49 @@
+using System.Drawing;
+
+using System.Windows.Forms;
+
+
+namespace BeldaNex
+{
+	/// <summary>
+	/// Blank 240x90 window shown by clsInputPanel to stand in for an input panel.
+	/// </summary>
+	public class frmInputPanel : Form
+	{
+		#region Windows Form Designer generated code
+		/// <summary>
+		/// Default Constructor
+		/// </summary>
+		public frmInputPanel()
+		{
+			InitializeComponent();
+		}
+
+
+		/// <summary>
+		/// Clean up any resources being used.
+		/// </summary>
+		protected override void Dispose( bool disposing )
+		{
+			base.Dispose( disposing );
+		}
+
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{ 
+			// 
+			// frmInputPanel
+			//
+			// This is the size of a familiar PPC Input Panel
+            this.Size = new Size(240, 90);
+            this.Text = "options";
+            this.Visible = true;
+		}
+
+
+		#endregion
+	}
+}
