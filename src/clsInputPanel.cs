@@ -24,9 +24,8 @@ namespace BeldaNex
         public clsInputPanel()
         {
             mInputPanel   = new frmInputPanel();
-            // The calling form is taken from the panel's ParentForm right after the panel is
-            // created.
-            mCallingForm  = mInputPanel.ParentForm;
+            // The panel itself is the calling form, so the form being typed into stays enabled.
+            mCallingForm  = mInputPanel;
         }
 
         /// <summary>

@@ -109,9 +109,7 @@ namespace BeldaNex
 
 		private void frmAbout_Load(object sender, System.EventArgs e)
 		{
-            // ActiveForm is the form that has focus while this one loads, which is expected to be
-            // this dialog.
-            frmAbout.ActiveForm.Text = "About";
+            this.Text = "About";
             Assembly asmb = Assembly.GetExecutingAssembly();
             Version ver = asmb.GetName().Version;
             // Shows only the major and minor parts of the running assembly's version.

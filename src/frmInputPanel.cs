@@ -40,6 +40,10 @@ namespace BeldaNex
 			// This is the size of a familiar PPC Input Panel
             this.Size = new Size(240, 90);
             this.Text = "options";
+            // Sits at the bottom of the screen, as the device's input panel does, clear of the
+            // calling form.
+            this.StartPosition = FormStartPosition.Manual;
+            this.Location = new Point(0, Screen.PrimaryScreen.WorkingArea.Bottom - this.Height);
             this.Visible = true;
 		}
 

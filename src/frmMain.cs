@@ -49,8 +49,8 @@ namespace BeldaNex
 		/// </summary>
 		private int mRecursionCount = 0;
 		/// <summary>
-		/// Counts every recursiveUpload call and is never reset. Only the first call of the
-		/// program's life takes the top-level branch.
+		/// Counts the recursiveUpload calls of one folder upload; only its first call takes the
+		/// top-level branch.
 		/// </summary>
 		private int mRecUpCount = 0;
 
@@ -59,7 +59,7 @@ namespace BeldaNex
 		/// <summary>
 		/// Path separator; a lone separator also means the local root.
 		/// </summary>
-		private const string cmRootFolders = "\\";
+		private static readonly string cmRootFolders = System.IO.Path.DirectorySeparatorChar.ToString();
 		private const string cmFileName    = "RemoteHosts.rhf";
 		#endregion
 
@@ -164,7 +164,7 @@ namespace BeldaNex
 			this.lvwRemote.Enabled = false;
 
 			// Starts browsing at the local root, then loads the saved hosts into the combo.
-			loadFiles("\\");
+			loadFiles(cmRootFolders);
 			this.fileOpen();
 		}
 
@@ -626,6 +626,7 @@ namespace BeldaNex
 			this.toolBar.Buttons.Add(this.tlbAbout);
 			this.toolBar.ImageList = this.imgListToolBar;
 			this.toolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.toolBar_ButtonClick);
+			this.toolBar.Dock = System.Windows.Forms.DockStyle.Bottom;
 			// 
 			// tlbConnect
 			// 
@@ -647,6 +648,7 @@ namespace BeldaNex
 			// 
 			this.Controls.Add(this.tbcFTP);
 			this.Controls.Add(this.toolBar);
+			this.ClientSize = new System.Drawing.Size(240, 298);
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			this.MaximizeBox = false;
 			this.Menu = this.mainMenu1;
@@ -944,13 +946,13 @@ namespace BeldaNex
 					this.cmdDisconnect.Enabled = true;
 					this.tlbDisconnect.Enabled = true;
 					this.cmdRemoteUp.Enabled = true;
-					// The remote context menu items are all disabled here and are not re-enabled
-					// in this form.
-					this.mnuRemoteDownload.Enabled = false;
-					this.mnuRemoteRename.Enabled = false;
-					this.mnuRemoteChmod.Enabled = false;
-					this.mnuRemoteDelete.Enabled = false;
-					this.mnuRemoteMkd.Enabled = false;
+					// The remote context menu items and Upload are enabled once connected.
+					this.mnuRemoteDownload.Enabled = true;
+					this.mnuRemoteRename.Enabled = true;
+					this.mnuRemoteChmod.Enabled = true;
+					this.mnuRemoteDelete.Enabled = true;
+					this.mnuRemoteMkd.Enabled = true;
+					this.mnuLocalUpload.Enabled = true;
 					
 					this.Refresh();
 
@@ -1096,6 +1098,7 @@ namespace BeldaNex
 							this.tbpLocal.Controls.Add(this.pnlProgress);
 							this.pnlProgress.BringToFront();
 							this.lblProgress.Text = "Uploading...";
+							this.mRecUpCount = 0;
 							this.recursiveUpload(this.lvwLocal.Items[this.lvwLocal.SelectedIndices[0]].Text,this.lblRemotePath.Text);
 						}
 						else
@@ -1126,8 +1129,8 @@ namespace BeldaNex
 					{
 						pgbProgress.Maximum      = 1;
 					}
-					// Avoids a doubled separator when the local path already ends in "\".
-					if(this.lblLocalPath.Text.Substring(this.lblLocalPath.Text.Length - 1,1) != @"\")
+					// Avoids a doubled separator when the local path already ends in the separator.
+					if(this.lblLocalPath.Text.Substring(this.lblLocalPath.Text.Length - 1,1) != cmRootFolders)
 					{
 						mFtp.upload(this.lblLocalPath.Text + @"\" + this.lvwLocal.Items[this.lvwLocal.SelectedIndices[0]].Text);
 					}
@@ -1164,7 +1167,7 @@ namespace BeldaNex
 				{
 					dirName = getDirectory.dirName();
 					// At the root the separator is already present, so it is not added again.
-					if(this.lblLocalPath.Text != "\\")
+					if(this.lblLocalPath.Text != cmRootFolders)
 					{
 						System.IO.Directory.CreateDirectory(this.lblLocalPath.Text + "\\" + dirName);
 					}
@@ -1198,7 +1201,7 @@ namespace BeldaNex
 				if(getFilename.ShowDialog() == DialogResult.OK)
 				{
 					newName = getFilename.dirName();
-					if(this.lblLocalPath.Text != "\\")
+					if(this.lblLocalPath.Text != cmRootFolders)
 					{
 						System.IO.File.Move(this.lblLocalPath.Text + "\\" + this.lvwLocal.Items[this.lvwLocal.SelectedIndices[0]].Text,this.lblLocalPath.Text + "\\" + newName);
 					}
@@ -1231,7 +1234,7 @@ namespace BeldaNex
 					// its contents.
 					if(this.lvwLocal.Items[this.lvwLocal.SelectedIndices[0]].ImageIndex == 2)
 					{
-						if(this.lblLocalPath.Text != "\\")
+						if(this.lblLocalPath.Text != cmRootFolders)
 						{
 							System.IO.File.Delete(this.lblLocalPath.Text + "\\" + this.lvwLocal.Items[this.lvwLocal.SelectedIndices[0]].Text);
 						}
@@ -1242,7 +1245,7 @@ namespace BeldaNex
 					}
 					else
 					{
-						if(this.lblLocalPath.Text != "\\")
+						if(this.lblLocalPath.Text != cmRootFolders)
 						{
 							System.IO.Directory.Delete(this.lblLocalPath.Text + "\\" + this.lvwLocal.Items[this.lvwLocal.SelectedIndices[0]].Text,true);
 						}
@@ -1271,7 +1274,15 @@ namespace BeldaNex
 				string newPermission = "";
 				string curPermission = "";
 				clsServerListParse printIt2       = new clsServerListParse();					
-				printIt2                          = (clsServerListParse)this.mListArray[lvwRemote.SelectedIndices[0]];
+				// mListArray is in the server's order, so the entry is found by the shown name; a
+				// link's entry is named "name -> target".
+				foreach(clsServerListParse entry in this.mListArray)
+				{
+					if(entry.fileName == this.lvwRemote.Items[this.lvwRemote.SelectedIndices[0]].Text || entry.fileName.StartsWith(this.lvwRemote.Items[this.lvwRemote.SelectedIndices[0]].Text + " ->"))
+					{
+						printIt2                  = entry;
+					}
+				}
 				// Drops the leading type character, for example "drwxr-xr-x" becomes "rwxr-xr-x".
 				curPermission                     = printIt2.permission.Remove(0,1);
 				frmPermissions changeMode = new frmPermissions(curPermission,this.lvwRemote.Items[this.lvwRemote.SelectedIndices[0]].Text);
@@ -1316,7 +1327,7 @@ namespace BeldaNex
 						{
 							//We are replacing the local directory and all files.
 							//Delete existing.
-							if(this.lblLocalPath.Text != "\\")
+							if(this.lblLocalPath.Text != cmRootFolders)
 							{
 								System.IO.Directory.Delete(this.lblLocalPath.Text + "\\" + this.lvwRemote.Items[this.lvwRemote.SelectedIndices[0]].Text,true);
 							}
@@ -1326,7 +1337,7 @@ namespace BeldaNex
 							}
 
 							//Create directory.
-							if(this.lblLocalPath.Text != "\\")
+							if(this.lblLocalPath.Text != cmRootFolders)
 							{
 								System.IO.Directory.CreateDirectory(this.lblLocalPath.Text + "\\" + this.lvwRemote.Items[this.lvwRemote.SelectedIndices[0]].Text );
 								// The local path moves into the new folder before recursion,
@@ -1347,7 +1358,7 @@ namespace BeldaNex
 					else
 					{
 						//We will just create the directory and start recursion.
-						if(this.lblLocalPath.Text != "\\")
+						if(this.lblLocalPath.Text != cmRootFolders)
 						{
 							System.IO.Directory.CreateDirectory(this.lblLocalPath.Text + "\\" + this.lvwRemote.Items[this.lvwRemote.SelectedIndices[0]].Text );
 						}
@@ -1365,7 +1376,7 @@ namespace BeldaNex
 					string selectItem = this.lvwRemote.Items[this.lvwRemote.SelectedIndices[0]].Text;
 					String toAdd      = selectItem;
 
-					if(this.lblLocalPath.Text.Substring(this.lblLocalPath.Text.Length-1,1) != @"\")
+					if(this.lblLocalPath.Text.Substring(this.lblLocalPath.Text.Length-1,1) != cmRootFolders)
 					{
 						toAdd         = toAdd.Insert(0,@"\");
 					}
@@ -1654,8 +1665,9 @@ namespace BeldaNex
 						}
 						else if(info.isDirectory == false)
 						{
-							// A leading 'l' in the permissions marks a symbolic link.
-							if(info.permission[0] == 'l')
+							// A leading 'l' in the permissions marks a symbolic link. DOS entries have
+							// no permissions and are files.
+							if(info.permission != null && info.permission[0] == 'l')
 							{
 								//add to link list.
 								mRemoteLinkArray.Add(info.fileName);
@@ -1858,10 +1870,11 @@ namespace BeldaNex
 				{
 					
 					System.IO.Directory.CreateDirectory(this.lblLocalPath.Text + "\\" + System.IO.Path.GetFileName(info.fileName));
-					// The local path goes one level deeper for the child call. The doubled
-					// separators are collapsed when the call returns.
+					// The local path goes one level deeper for the child call and is restored
+					// when the call returns.
 					this.lblLocalPath.Text = this.lblLocalPath.Text + "\\" + info.fileName;
 					this.recursiveDownload(info.fileName, this.lblLocalPath.Text);
+					this.lblLocalPath.Text = callingFrom;
 				}
 				/*
 				 * We do not want to attempt to write files with dates or grabbage, this could cause exceptions
@@ -1940,7 +1953,7 @@ namespace BeldaNex
 				}
 				else
 				{
-					baseDirName = directoryName.Substring(directoryName.LastIndexOf(@"\") + 1);
+					baseDirName = System.IO.Path.GetFileName(directoryName);
 					this.lblRemotePath.Text = this.lblRemotePath.Text + @"\" + baseDirName;
 					this.lblLocalPath.Text = directoryName;
 					mFtp.changeDir(baseDirName);
@@ -1975,7 +1988,7 @@ namespace BeldaNex
 				
 				foreach(string dir in dirs)
 				{
-					string temp                       = "" + dir.Substring(dir.LastIndexOf(@"\") + 1);
+					string temp                       = System.IO.Path.GetFileName(dir);
 					// Makes sure the new subfolder is created inside this call's remote folder.
 					if(mFtp.getRemotePath() != baseDirName)
 					{
@@ -1983,6 +1996,9 @@ namespace BeldaNex
 					}
 					mFtp.makeDir(temp);
 					recursiveUpload(dir,directoryName);
+					// Comes back up from the child folder, as cmdRemoteUp_Click does.
+					mFtp.upDir();
+					this.lblRemotePath.Text = this.lblRemotePath.Text.Substring(0,this.lblRemotePath.Text.LastIndexOf(@"\"));
 				}
 			}
 
@@ -1994,7 +2010,7 @@ namespace BeldaNex
 			{
 
 				// On return the local view shows the parent of the folder just processed.
-				if (this.lblLocalPath.Text != "\\")
+				if (this.lblLocalPath.Text != cmRootFolders)
 				{
 					string root    = System.IO.Directory.GetDirectoryRoot(this.lblLocalPath.Text);
 					System.IO.DirectoryInfo dirInfo = new System.IO.DirectoryInfo(this.lblLocalPath.Text);
@@ -2255,14 +2271,14 @@ namespace BeldaNex
 			{
 				try
 				{
-					// A port that fails to parse only shows a message. Validation still passes, so
-					// int.Parse in cmdConnect_Click will throw.
+					// A port that fails to parse shows a message and stops the connect.
 					int.Parse(this.txtPort.Text);
 				}
 				catch
 				{
 					clsApp.MsgOKOnly("You must enter a valid number for the port.");
 					this.txtPort.Focus();
+					return false;
 				}
 			}
 
