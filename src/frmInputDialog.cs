@@ -59,6 +59,7 @@ namespace BeldaNex
 			// 
 			this.txtInput.Location = new System.Drawing.Point(8, 28);
 			this.txtInput.Size = new System.Drawing.Size(216, 22);
+			this.txtInput.TabIndex = 0;
 			this.txtInput.Text = "";
 			// 
 			// cmdOK
@@ -66,6 +67,7 @@ namespace BeldaNex
 			this.cmdOK.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.cmdOK.Location = new System.Drawing.Point(24, 60);
 			this.cmdOK.Size = new System.Drawing.Size(88, 24);
+			this.cmdOK.TabIndex = 1;
 			this.cmdOK.Text = "OK";
 			// 
 			// cmdCancel
@@ -73,6 +75,7 @@ namespace BeldaNex
 			this.cmdCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this.cmdCancel.Location = new System.Drawing.Point(128, 60);
 			this.cmdCancel.Size = new System.Drawing.Size(88, 24);
+			this.cmdCancel.TabIndex = 2;
 			this.cmdCancel.Text = "Cancel";
 			// 
 			// frmInputDialog
