@@ -120,6 +120,40 @@ namespace BeldaNex.Tests
 		}
 
 		[Fact]
+		public void TheLocalRootWorksLikeAnyFolder()
+		{
+			string name = "pipes-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			string root = Path.DirectorySeparatorChar.ToString();
+			byte[] data = FtpServer.MakeFile(root + name + ".bin", 600);
+			try
+			{
+				using(MainForm main = new MainForm())
+				{
+					main.Connect(mServer);
+					main.Call("loadFiles", root);
+					main.Select(main.Local, name + ".bin");
+					main.Click("mnuLocalUpload_Click");
+					Assert.Equal(data, File.ReadAllBytes(mServer[name + ".bin"]));
+					main.Select(main.Local, name + ".bin");
+					main.Click("mnuLocalDelete_Click");
+					main.Select(main.Remote, name + ".bin");
+					main.Click("mnuRemoteDownload_Click");
+					Assert.Equal(data, File.ReadAllBytes(root + name + ".bin"));
+
+					main.InputText = name;
+					main.Click("mnuLocalMkd_Click");
+					Assert.True(Directory.Exists(root + name));
+					Assert.Equal(new[] { "Sucessfully connected to 127.0.0.1", "Are You sure you want to delete the selected file?", "Directory " + name + " Created Succesfully" }, main.Messages);
+				}
+			}
+			finally
+			{
+				File.Delete(root + name + ".bin");
+				Directory.Delete(root + name);
+			}
+		}
+
+		[Fact]
 		public void LocalMakeRenameAndDelete()
 		{
 			FtpServer.MakeFile(Path.Combine(mLocal, "a.txt"), 5);
