@@ -142,8 +142,8 @@ namespace BeldaNex
 
 		#region Folders
 		/// <summary>
-		/// Lists the current folder, one entry a line. An empty folder gives the words of
-		/// "No files in current directory.".
+		/// Lists the current folder in the long form the program asks for ("details", LIST), one
+		/// entry a line. An empty folder gives the words of "No files in current directory.".
 		/// </summary>
 		public string[] getFileList(string listType)
 		{
@@ -151,7 +151,7 @@ namespace BeldaNex
 			TcpClient data  = openDataConnection();
 			try
 			{
-				expect(sendCommand(listType == "details" ? "LIST" : "NLST"), '1');
+				expect(sendCommand("LIST"), '1');
 				StreamReader listing = new StreamReader(data.GetStream(), Encoding.UTF8);
 				string line;
 				while((line = listing.ReadLine()) != null)
