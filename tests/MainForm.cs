@@ -48,6 +48,19 @@ namespace BeldaNex.Tests
 			return owner.GetType().GetField(name, cmAny).GetValue(owner);
 		}
 
+		/// <summary>
+		/// A static field of frmMain, such as the status list or the progress bar.
+		/// </summary>
+		public static T Shared<T>(string name)
+		{
+			return (T)typeof(frmMain).GetField(name, cmAny).GetValue(null);
+		}
+
+		public void Set(string name, object value)
+		{
+			typeof(frmMain).GetField(name, cmAny).SetValue(Form, value);
+		}
+
 		public static string[] Names(ListView view)
 		{
 			return view.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();

@@ -40,7 +40,7 @@ namespace BeldaNex.Tests
 			Assert.StartsWith("d", listing[0]);
 			Assert.EndsWith(" adir", listing[0]);
 			Assert.EndsWith(" b.txt", listing[1]);
-			ListBox status = (ListBox)typeof(frmMain).GetField("lstStatus", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+			ListBox status = MainForm.Shared<ListBox>("lstStatus");
 			string[] lines = status.Items.Cast<string>().ToArray();
 			Assert.Contains(lines, l => l.StartsWith("230 "));
 			Assert.Equal("226 Transfer complete.", lines.Last());
@@ -94,7 +94,7 @@ namespace BeldaNex.Tests
 			string local = FtpServer.NewFolder();
 			byte[] data = FtpServer.MakeFile(Path.Combine(local, "up.bin"), 5000);
 			clsFtpConnection ftp = mServer.Login();
-			ProgressBar progress = (ProgressBar)typeof(frmMain).GetField("pgbProgress", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+			ProgressBar progress = MainForm.Shared<ProgressBar>("pgbProgress");
 			progress.Maximum = 5000 / 512;
 
 			ftp.upload(local + "\\up.bin");

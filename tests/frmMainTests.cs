@@ -306,7 +306,7 @@ namespace BeldaNex.Tests
 		{
 			using(MainForm main = new MainForm())
 			{
-				typeof(frmMain).GetField("mServerType", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(main.Form, "215 UNIX Type: L8");
+				main.Set("mServerType", "215 UNIX Type: L8");
 				main.Call("updateRemoteListView", (object)new[] {
 					"total 12",
 					"-rw-r--r--   1 root     root         2048 Dec 14 01:01 my file.txt",
