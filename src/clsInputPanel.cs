@@ -36,8 +36,8 @@ namespace BeldaNex
         {
             set
             {	
-                // Showing the panel disables the calling form; hiding it re-enables the form and
-                // shows it again.
+                // Showing the panel disables the calling form; hiding it re-enables the form, shows
+                // it again and hides the panel.
                 if(value == true)
                 {
                     mInputPanel.Show();
@@ -48,6 +48,7 @@ namespace BeldaNex
                 {
                     mCallingForm.Enabled = true;
                     mCallingForm.Show();
+                    mInputPanel.Hide();
                 }
                 mInputPanel.Enabled = value;
                 mEnabled = value;

@@ -44,7 +44,10 @@ namespace BeldaNex
             // calling form.
             this.StartPosition = FormStartPosition.Manual;
             this.Location = new Point(0, Screen.PrimaryScreen.WorkingArea.Bottom - this.Height);
-            this.Visible = true;
+            // Hidden until a text box takes focus; disabled, so that showing it leaves the focus
+            // in that text box.
+            this.Visible = false;
+            this.Enabled = false;
 		}
 
 

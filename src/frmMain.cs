@@ -2041,9 +2041,9 @@ namespace BeldaNex
 
 			//Common size for unix listing.
 			clsServerListParse info;
-			// Lines of 25 characters or fewer, such as totals or greetings, become a "DISCARD ME"
-			// placeholder.
-			if(entry.Length > 25)
+			// Lines of 25 characters or fewer, such as totals or greetings, and lines of fewer than
+			// nine fields become a "DISCARD ME" placeholder.
+			if(entry.Length > 25 && entry.Split(new char[] {' '}, StringSplitOptions.RemoveEmptyEntries).Length > 8)
 			{
 			
 				string[] array  = new string[8];
@@ -2140,9 +2140,9 @@ namespace BeldaNex
 			}
 			catch
 			{
-				// A malformed line gives null. Callers read fileName from the result, so they
-				// would throw on it.
-				info = null;
+				// A malformed line gives a "DISCARD ME" placeholder, as in parseUnix.
+				info = new clsServerListParse();
+				info.fileName = "DISCARD ME";
 			}
 			
 			return info;
@@ -2206,8 +2206,11 @@ namespace BeldaNex
 
 				finally
 				{
-					// Closes the reader in every case, including after an error.
-					input.Close();
+					// Closes the reader, once opened, in every case, including after an error.
+					if(input != null)
+					{
+						input.Close();
+					}
 				}
 
 			}

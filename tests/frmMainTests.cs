@@ -302,13 +302,14 @@ namespace BeldaNex.Tests
 		}
 
 		[Fact]
-		public void ParseUnixKeepsNamesWithSpacesAndDropsShortLines()
+		public void ParseUnixKeepsNamesWithSpacesAndDropsLinesThatAreNoEntries()
 		{
 			using(MainForm main = new MainForm())
 			{
 				main.Set("mServerType", "215 UNIX Type: L8");
 				main.Call("updateRemoteListView", (object)new[] {
 					"total 12",
+					"Listing of this folder follows",
 					"-rw-r--r--   1 root     root         2048 Dec 14 01:01 my file.txt",
 					"lrwxrwxrwx   1 root     root            4 Dec 14 01:01 www -> var/www",
 					"drwxr-xr-x   2 root     root         4096 Dec 14 01:01 a dir" });
@@ -329,6 +330,7 @@ namespace BeldaNex.Tests
 				Assert.Equal("Pipes PPC-FTP", main.Form.Text);
 
 				clsInputPanel panel = new clsInputPanel();
+				Assert.False(((Form)MainForm.Field(panel, "mInputPanel")).Visible);
 				panel.Enabled = true;
 				Assert.True(main.Form.Enabled);
 				panel.Enabled = false;
