@@ -1051,8 +1051,8 @@ namespace BeldaNex
 		{
 			// Any reply other than "OK" is treated as a lost link. The UI is reset the same way as
 			// a disconnect.
-			string test = mFtp.checkConnection();
-			if(test != "OK")
+			string connectionState = mFtp.checkConnection();
+			if(connectionState != "OK")
 			{
 				this.tmrCheck.Enabled = false;
 				clsApp.MsgOKOnly("Connection Lost");
@@ -1115,15 +1115,15 @@ namespace BeldaNex
 					this.lblProgress.Text = "Uploading...";
 					this.lblFile.Text = this.lvwLocal.Items[this.lvwLocal.SelectedIndices[0]].Text;
 					this.tbpLocal.Refresh();
-					string printIt                    = (string)mFileArray[lvwLocal.SelectedIndices[0]]; 
+					string fileEntry                  = (string)mFileArray[lvwLocal.SelectedIndices[0]]; 
 					// Reads the byte length stored after "##" in mFileArray.
-					string fileSize                   = printIt.Substring(printIt.LastIndexOf("##") + 2);
-					int FileSize                      = int.Parse(fileSize);
+					string sizeText                   = fileEntry.Substring(fileEntry.LastIndexOf("##") + 2);
+					int fileSize                      = int.Parse(sizeText);
 					// The progress bar counts 512-byte blocks, for example 10,000 bytes gives a
 					// maximum of 19. Files of 512 bytes or less get a maximum of 1.
-					if(FileSize > 512)
+					if(fileSize > 512)
 					{
-						pgbProgress.Maximum      = (FileSize/512);
+						pgbProgress.Maximum      = (fileSize/512);
 					}
 					else
 					{
@@ -1273,18 +1273,18 @@ namespace BeldaNex
 			{
 				string newPermission = "";
 				string curPermission = "";
-				clsServerListParse printIt2       = new clsServerListParse();					
+				clsServerListParse selectedEntry  = new clsServerListParse();					
 				// mListArray is in the server's order, so the entry is found by the shown name; a
 				// link's entry is named "name -> target".
 				foreach(clsServerListParse entry in this.mListArray)
 				{
 					if(entry.fileName == this.lvwRemote.Items[this.lvwRemote.SelectedIndices[0]].Text || entry.fileName.StartsWith(this.lvwRemote.Items[this.lvwRemote.SelectedIndices[0]].Text + " ->"))
 					{
-						printIt2                  = entry;
+						selectedEntry             = entry;
 					}
 				}
 				// Drops the leading type character, for example "drwxr-xr-x" becomes "rwxr-xr-x".
-				curPermission                     = printIt2.permission.Remove(0,1);
+				curPermission                     = selectedEntry.permission.Remove(0,1);
 				frmPermissions changeMode = new frmPermissions(curPermission,this.lvwRemote.Items[this.lvwRemote.SelectedIndices[0]].Text);
 				if(changeMode.ShowDialog() == DialogResult.OK)
 				{
@@ -1389,12 +1389,12 @@ namespace BeldaNex
 					this.tbpRemote.Refresh();
 					// Files follow the folders and links in the view, so both counts are
 					// subtracted to index mRemoteFileArray.
-					string printIt                    = (string)mRemoteFileArray[lvwRemote.SelectedIndices[0] - (mRemoteDirArray.Count + mRemoteLinkArray.Count)]; 
-					string fileSize                   = printIt.Substring(printIt.LastIndexOf("##") + 2);
-					int FileSize                      = int.Parse(fileSize);
-					if(FileSize > 512)
+					string fileEntry                  = (string)mRemoteFileArray[lvwRemote.SelectedIndices[0] - (mRemoteDirArray.Count + mRemoteLinkArray.Count)]; 
+					string sizeText                   = fileEntry.Substring(fileEntry.LastIndexOf("##") + 2);
+					int fileSize                      = int.Parse(sizeText);
+					if(fileSize > 512)
 					{
-						pgbProgress.Maximum      = (FileSize/512);
+						pgbProgress.Maximum      = (fileSize/512);
 					}
 					else
 					{
@@ -1492,10 +1492,10 @@ namespace BeldaNex
 							if(!this.mFtp.deleteRemoteDir(this.lvwRemote.Items[this.lvwRemote.SelectedIndices[0]].Text))
 							{
 
-								string temp = this.lvwRemote.Items[this.lvwRemote.SelectedIndices[0]].Text;
+								string folderName = this.lvwRemote.Items[this.lvwRemote.SelectedIndices[0]].Text;
 								this.recursiveDirDelete(this.lvwRemote.Items[this.lvwRemote.SelectedIndices[0]].Text);
 								this.mFtp.upDir();
-								this.mFtp.deleteRemoteDir(temp);
+								this.mFtp.deleteRemoteDir(folderName);
 							}
 						}
 						else
@@ -1608,19 +1608,19 @@ namespace BeldaNex
 		{
 		
 
-			string test = "";
+			string joinedReply = "";
 			// A five-word reply that joins to the no-files message means an empty folder. The view
 			// is cleared and the arrays are left as they were.
 			if(fileNames.Length == 5)
 			{
-				test = fileNames.GetValue(0).ToString() + 
+				joinedReply = fileNames.GetValue(0).ToString() + 
 					fileNames.GetValue(1).ToString() + 
 					fileNames.GetValue(2).ToString() + 
 					fileNames.GetValue(3).ToString() + 
 					fileNames.GetValue(4).ToString();
 			}
 
-			if(test != "Nofilesincurrentdirectory.")
+			if(joinedReply != "Nofilesincurrentdirectory.")
 			{
 				this.lvwRemote.Items.Clear();
 				this.mRemoteFileArray.Clear();
@@ -1988,13 +1988,13 @@ namespace BeldaNex
 				
 				foreach(string dir in dirs)
 				{
-					string temp                       = System.IO.Path.GetFileName(dir);
+					string subDirName                 = System.IO.Path.GetFileName(dir);
 					// Makes sure the new subfolder is created inside this call's remote folder.
 					if(mFtp.getRemotePath() != baseDirName)
 					{
 						mFtp.changeDir(baseDirName);
 					}
-					mFtp.makeDir(temp);
+					mFtp.makeDir(subDirName);
 					recursiveUpload(dir,directoryName);
 					// Comes back up from the child folder, as cmdRemoteUp_Click does.
 					mFtp.upDir();
