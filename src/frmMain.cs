@@ -705,7 +705,7 @@ namespace BeldaNex
 					System.IO.FileInfo info = new System.IO.FileInfo(val);
 
 					ListViewItem item       = new ListViewItem(System.IO.Path.GetFileName(val));
-					decimal size            = (decimal)info.Length;
+					decimal size            = info.Length;
 					string type             = "B";
 					// Scales to KB, then MB, rounding to 2 places. For example 3,500,000 bytes /
 					// 1024 / 1024 ≈ 3.34 MB. Exactly 1024 bytes stays "1024 B".
@@ -888,7 +888,6 @@ namespace BeldaNex
 			}
 			try
 			{
-				string root    = System.IO.Directory.GetDirectoryRoot(this.lblLocalPath.Text);
 				System.IO.DirectoryInfo dirInfo = new System.IO.DirectoryInfo(this.lblLocalPath.Text);
 				string previousDir = dirInfo.Parent.ToString();
 				loadFiles(previousDir);
@@ -1373,8 +1372,7 @@ namespace BeldaNex
 				else
 				{
 					//DO not forget that links also exist in the list.  We need to chop it off for the name.
-					string selectItem = this.lvwRemote.Items[this.lvwRemote.SelectedIndices[0]].Text;
-					String toAdd      = selectItem;
+					String toAdd      = selectedName;
 
 					if(this.lblLocalPath.Text.Substring(this.lblLocalPath.Text.Length-1,1) != cmRootFolders)
 					{
@@ -1401,7 +1399,7 @@ namespace BeldaNex
 						pgbProgress.Maximum      = 1;
 					}
 
-					mFtp.download(selectItem,this.lblLocalPath.Text + toAdd);
+					mFtp.download(selectedName,this.lblLocalPath.Text + toAdd);
 					loadFiles(this.lblLocalPath.Text);
 				}
 			}
@@ -1529,31 +1527,29 @@ namespace BeldaNex
 		// This is the handler for the toolbar buttons
 		private void toolBar_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
 		{
-			Object button                     = sender;
-			EventArgs args                    = e;
 			if(e.Button.Equals(this.tlbConnect) == true)
 			{
 				// Toolbar buttons reuse the matching button or menu handlers.
-				this.cmdConnect_Click(button,args);
+				this.cmdConnect_Click(sender,e);
 			}
 			if(e.Button.Equals(this.tlbDisconnect) == true)
 			{
-				this.cmdDisconnect_Click(button,args);
+				this.cmdDisconnect_Click(sender,e);
 			}
 			if(e.Button.Equals(this.tlbUpDir) == true)
 			{
 				if(this.tbcFTP.SelectedIndex == 1)
 				{
-					this.cmdLocalUp_Click(button,args);
+					this.cmdLocalUp_Click(sender,e);
 				}
 				else if(this.tbcFTP.SelectedIndex == 2)
 				{
-					this.cmdRemoteUp_Click(button,args);
+					this.cmdRemoteUp_Click(sender,e);
 				}
 			}
 			if(e.Button.Equals(this.tlbAbout) == true)
 			{
-				this.mnuAbout_Click(button,args);
+				this.mnuAbout_Click(sender,e);
 			}
 		}
 
@@ -1613,11 +1609,11 @@ namespace BeldaNex
 			// is cleared and the arrays are left as they were.
 			if(fileNames.Length == 5)
 			{
-				joinedReply = fileNames.GetValue(0).ToString() + 
-					fileNames.GetValue(1).ToString() + 
-					fileNames.GetValue(2).ToString() + 
-					fileNames.GetValue(3).ToString() + 
-					fileNames.GetValue(4).ToString();
+				joinedReply = fileNames[0] + 
+					fileNames[1] + 
+					fileNames[2] + 
+					fileNames[3] + 
+					fileNames[4];
 			}
 
 			if(joinedReply != "Nofilesincurrentdirectory.")
@@ -1826,7 +1822,6 @@ namespace BeldaNex
 
 			// Each call goes one remote level down and calls upDir once before it returns.
 			this.mRecursionCount++;
-			this.lblLocalPath.Text = this.lblLocalPath.Text.Replace(@"\",@"\");
 			this.mFtp.changeDir(directoryName);
 			string[] fileNames = this.mFtp.getFileList("details");
 			ArrayList listItems = new ArrayList();
@@ -2012,7 +2007,6 @@ namespace BeldaNex
 				// On return the local view shows the parent of the folder just processed.
 				if (this.lblLocalPath.Text != cmRootFolders)
 				{
-					string root    = System.IO.Directory.GetDirectoryRoot(this.lblLocalPath.Text);
 					System.IO.DirectoryInfo dirInfo = new System.IO.DirectoryInfo(this.lblLocalPath.Text);
 					string previousDir = dirInfo.Parent.ToString();
 					loadFiles(previousDir);
@@ -2220,8 +2214,7 @@ namespace BeldaNex
 		private void loadCombo()
 		{
 			cboRemoteHost.Items.Clear();
-			ArrayList randAccessList = mFtpHostArray;
-			foreach(clsFtpHost ftpHost in randAccessList)
+			foreach(clsFtpHost ftpHost in mFtpHostArray)
 			{
 				cboRemoteHost.Items.Add(ftpHost.remoteHost + "," + ftpHost.username);
 			}
