@@ -25,7 +25,7 @@ namespace BeldaNex
 		/// <summary>
 		/// Transfers move the data in blocks of this size and report the blocks done so far.
 		/// </summary>
-		private const int cmBlockSize = 512;
+		public const int cmBlockSize = 512;
 		private const string cmNoFiles = "No files in current directory.";
 		#endregion
 

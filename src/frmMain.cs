@@ -1120,9 +1120,9 @@ namespace BeldaNex
 					int fileSize                      = int.Parse(sizeText);
 					// The progress bar counts 512-byte blocks, for example 10,000 bytes gives a
 					// maximum of 19. Files of 512 bytes or less get a maximum of 1.
-					if(fileSize > 512)
+					if(fileSize > clsFtpConnection.cmBlockSize)
 					{
-						pgbProgress.Maximum      = (fileSize/512);
+						pgbProgress.Maximum      = (fileSize/clsFtpConnection.cmBlockSize);
 					}
 					else
 					{
@@ -1390,9 +1390,9 @@ namespace BeldaNex
 					string fileEntry                  = (string)mRemoteFileArray[lvwRemote.SelectedIndices[0] - (mRemoteDirArray.Count + mRemoteLinkArray.Count)]; 
 					string sizeText                   = fileEntry.Substring(fileEntry.LastIndexOf("##") + 2);
 					int fileSize                      = int.Parse(sizeText);
-					if(fileSize > 512)
+					if(fileSize > clsFtpConnection.cmBlockSize)
 					{
-						pgbProgress.Maximum      = (fileSize/512);
+						pgbProgress.Maximum      = (fileSize/clsFtpConnection.cmBlockSize);
 					}
 					else
 					{
@@ -1891,9 +1891,9 @@ namespace BeldaNex
 					{
 						this.lblFile.Text = info.fileName;
 						this.tbpRemote.Refresh();
-						if(info.size > 512)
+						if(info.size > clsFtpConnection.cmBlockSize)
 						{
-							pgbProgress.Maximum      = (info.size/512);
+							pgbProgress.Maximum      = (info.size/clsFtpConnection.cmBlockSize);
 						}
 						else
 						{
@@ -1906,9 +1906,9 @@ namespace BeldaNex
 					{
 						this.lblFile.Text = info.fileName;
 						this.tbpRemote.Refresh();
-						if(info.size > 512)
+						if(info.size > clsFtpConnection.cmBlockSize)
 						{
-							pgbProgress.Maximum      = (info.size/512);
+							pgbProgress.Maximum      = (info.size/clsFtpConnection.cmBlockSize);
 						}
 						else
 						{
@@ -1969,9 +1969,9 @@ namespace BeldaNex
 					this.tbpLocal.Refresh();
 					// A file of 2 GB or more would overflow this int cast.
 					int iSize                         = (int)info.Length;
-					if(iSize > 512)
+					if(iSize > clsFtpConnection.cmBlockSize)
 					{
-						pgbProgress.Maximum      = (iSize/512);
+						pgbProgress.Maximum      = (iSize/clsFtpConnection.cmBlockSize);
 					}
 					else
 					{
